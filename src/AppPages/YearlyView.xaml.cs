@@ -1,5 +1,4 @@
 using FinanceManager.Helpers;
-using FinanceManager.Interface;
 using FinanceManager.WebService;
 using Newtonsoft.Json;
 using System;
