@@ -13,9 +13,8 @@ namespace FinanceManager.Helpers
         /// </summary>
         public string GetFilePath()
         {
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            Directory.CreateDirectory(folder);
-            return Path.Combine(folder, "MonthlyData.xlsx");
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
+                "MonthlyData.xlsx");
         }
 
         /// <summary>

@@ -108,6 +108,20 @@ namespace FinanceService
                         return new Answer(BadRequest, "");
                     entries.Add(new Entry { ID = ++lastID, CategoryID = category.ID, Type = entryType, PaymentTypeID = a.PaymentTypeID, Date = date, Amount = a.Amount, Description = a.Description });
                     return Done();
+                case "EditExpense":
+                case "UpdateIncome":
+                    int editType = call == "EditExpense" ? Expense : Income;
+                    var entry = entries.FirstOrDefault(e => e.ID == (call == "EditExpense" ? a.ExpenseID : a.IncomeID) && e.Type == editType);
+                    if (entry == null || category == null || category.Type != editType || CategoryOf(entry).ProjectID != category.ProjectID)
+                        return new Answer(NotYours, "");
+                    if (!TryDate(a.Date, out var editDate))
+                        return new Answer(BadRequest, "");
+                    entry.CategoryID = category.ID;
+                    entry.PaymentTypeID = a.PaymentTypeID;
+                    entry.Date = editDate;
+                    entry.Amount = a.Amount;
+                    entry.Description = a.Description;
+                    return Done();
                 case "GetProjectMonthlyIncomeExpense":
                     return Done(projects.Where(p => p.UserID == user.ID).Select(p =>
                     {
@@ -180,20 +194,6 @@ namespace FinanceService
                     return Done(ofProject.Where(e => e.Date.Month == a.Month && e.Date.Year == a.Year)
                         .OrderBy(e => e.Date).ThenBy(e => e.ID)
                         .Select(e => new { Date = e.Date.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture), Type = e.Type == Expense ? "Expense" : "Income", CategoryName = CategoryOf(e).Name, e.Description, e.Amount }));
-                case "EditExpense":
-                case "UpdateIncome":
-                    int entryType = call == "EditExpense" ? Expense : Income;
-                    var entry = ofProject.FirstOrDefault(e => e.ID == (call == "EditExpense" ? a.ExpenseID : a.IncomeID) && e.Type == entryType);
-                    if (entry == null || category == null || category.ProjectID != project.ID || category.Type != entryType)
-                        return new Answer(NotYours, "");
-                    if (!TryDate(a.Date, out var date))
-                        return new Answer(BadRequest, "");
-                    entry.CategoryID = category.ID;
-                    entry.PaymentTypeID = a.PaymentTypeID;
-                    entry.Date = date;
-                    entry.Amount = a.Amount;
-                    entry.Description = a.Description;
-                    return Done();
             }
             return new Answer(BadRequest, "");
         }

@@ -85,6 +85,22 @@ namespace FinanceManager.Host
             return true;
         }
 
+        /// <summary>
+        /// Runs the main thread's work until none has come for the quiet time (animations and
+        /// timers included), or the timeout passes.
+        /// </summary>
+        public bool RunUntilIdle(TimeSpan quiet, TimeSpan timeout)
+        {
+            var end = DateTime.UtcNow + timeout;
+            while (DateTime.UtcNow < end)
+            {
+                if (!queue.TryTake(out var work, quiet))
+                    return true;
+                work();
+            }
+            return false;
+        }
+
         public void Quit()
         {
             queue.Add(() => HasQuit = true);
@@ -136,8 +152,9 @@ namespace FinanceManager.Host
 
         void Show(Page page)
         {
-            page.SendAppearing();
             var top = page is NavigationPage navigation ? navigation.CurrentPage : page;
+            page.IsPlatformEnabled = top.IsPlatformEnabled = true;
+            page.SendAppearing();
             Console.WriteLine($"page: {top.GetType().Name}" + (string.IsNullOrEmpty(top.Title) ? "" : $" \"{top.Title}\""));
             AdStandIn.ShowBanners(top);
         }

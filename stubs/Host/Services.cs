@@ -19,7 +19,7 @@ namespace FinanceManager.Host
     /// </summary>
     class PropertiesFile : IDeserializer
     {
-        static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+        static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
             "FinanceManager", "Properties.json");
 
         public Task<IDictionary<string, object>> DeserializePropertiesAsync()

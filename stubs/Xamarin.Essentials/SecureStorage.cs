@@ -10,7 +10,7 @@ namespace Xamarin.Essentials
 {
     public static class SecureStorage
     {
-        static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+        static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
             "Xamarin.Essentials", "SecureStorage.json");
 
         static Dictionary<string, string> Read()
