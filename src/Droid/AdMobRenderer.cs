@@ -4,6 +4,8 @@ using FinanceManager.Droid;
 using Xamarin.Forms.Platform.Android;
 using View = Xamarin.Forms.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(FinanceManager.Helpers.AdMobView), typeof(FinanceManager.Droid.AdMobRenderer))]
+
 namespace FinanceManager.Droid
 {
 public class AdMobRenderer : ViewRenderer

@@ -2,6 +2,8 @@ using Android.Content;
 using FinanceManager.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(FinanceManager.Controls.CustomButton), typeof(FinanceManager.Droid.CustomButtonRenderer))]
+
 namespace FinanceManager.Droid
 {
     //Remove button shadow
