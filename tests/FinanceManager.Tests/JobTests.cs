@@ -44,11 +44,7 @@ namespace FinanceManager.Tests
         public void RememberMe_KeepsEmailAndPasswordOverARestart_AndSwitchedOffClearsThem()
         {
             var user = User.OnNewPhone();
-            string password = user.Register();
-            user.ClickText("Ok");
-            user.Type("txtEmail", user.Email);
-            user.Type("txtPass", password);
-            user.Click("btnLogin");
+            string password = user.SignIn();
 
             user.Restart();
             Assert.Equal(user.Email, user.Find<Entry>("txtEmail").Text);
@@ -104,12 +100,7 @@ namespace FinanceManager.Tests
         public void ChangePassword_ThenTheNewPasswordLogsIn()
         {
             var user = User.OnNewPhone();
-            string password = user.Register();
-            user.ClickText("Ok");
-            user.Find<Switch>("btnRememberME").IsToggled = false;
-            user.Type("txtEmail", user.Email);
-            user.Type("txtPass", password);
-            user.Click("btnLogin");
+            string password = user.SignIn(rememberMe: false);
             user.Dismiss();
 
             user.Tap("changepass.png");

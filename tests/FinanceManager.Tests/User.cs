@@ -222,15 +222,17 @@ namespace FinanceManager.Tests
         }
 
         /// <summary>
-        /// Registers, closes the confirmation, and logs in: Home is shown.
+        /// Registers, closes the confirmation, and logs in: Home is shown. Gives the password.
         /// </summary>
-        public void SignIn()
+        public string SignIn(bool rememberMe = true)
         {
             string password = Register();
             ClickText("Ok");
+            Find<Switch>("btnRememberME").IsToggled = rememberMe;
             Type("txtEmail", Email);
             Type("txtPass", password);
             Click("btnLogin");
+            return password;
         }
 
         /// <summary>
