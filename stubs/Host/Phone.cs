@@ -164,14 +164,6 @@ namespace FinanceManager.Host
             queue.Add(() => d(state));
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (Thread.CurrentThread == mainThread)
-                d(state);
-            else
-                Post(d, state);
-        }
-
         public bool IsInvokeRequired => Thread.CurrentThread != mainThread;
 
         public string RuntimePlatform => Device.Android;
