@@ -204,11 +204,11 @@ namespace FinanceManager.Tests
         /// <summary>
         /// Registers a new e-mail address and reads the password the service mailed for it.
         /// </summary>
-        public string Register(string name = "Ann")
+        public string Register()
         {
             Email = $"user{Interlocked.Increment(ref lastEmail)}.{Environment.ProcessId}@mail.example";
             Tap("Register");
-            Type("txtName", name);
+            Type("txtName", "Ann");
             Type("txtEmail", Email);
             Type("txtConfirmEmail", Email);
             Click("btnRegister");
