@@ -17,6 +17,7 @@ namespace FinanceManager.Host
 
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread mainThread = Thread.CurrentThread;
+        int animating;
 
         public App App { get; private set; }
         public bool HasQuit { get; private set; }
@@ -86,17 +87,18 @@ namespace FinanceManager.Host
         }
 
         /// <summary>
-        /// Runs the main thread's work until none has come for the quiet time (animations and
-        /// timers included), or the timeout passes.
+        /// Runs the main thread's work until none has come for the quiet time and no animation
+        /// runs, or the timeout passes.
         /// </summary>
         public bool RunUntilIdle(TimeSpan quiet, TimeSpan timeout)
         {
             var end = DateTime.UtcNow + timeout;
             while (DateTime.UtcNow < end)
             {
-                if (!queue.TryTake(out var work, quiet))
+                if (queue.TryTake(out var work, quiet))
+                    work();
+                else if (animating == 0)
                     return true;
-                work();
             }
             return false;
         }
@@ -274,12 +276,16 @@ namespace FinanceManager.Host
 
             protected override void EnableTimer()
             {
+                phone.animating++;
                 timer = new Timer(_ => phone.queue.Add(() => SendSignals()), null, 16, 16);
             }
 
             protected override void DisableTimer()
             {
-                timer?.Dispose();
+                if (timer == null)
+                    return;
+                phone.animating--;
+                timer.Dispose();
                 timer = null;
             }
         }
