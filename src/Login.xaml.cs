@@ -111,8 +111,8 @@ namespace FinanceManager
         {
             try
             {
-                string email = txtEmail.Text.Trim();
-                string password = txtPass.Text.Trim();
+                string email = txtEmail.Text?.Trim();
+                string password = txtPass.Text?.Trim();
                 // IsValid on the behaviors reflects the last text change, so these checks read
                 // validation state rather than re-validating the trimmed email.
                 if(emailRequire.IsValid==false)
@@ -198,8 +198,7 @@ namespace FinanceManager
             }
             catch(Exception ex)
             {
-                // Any exception, including a null txtEmail.Text or txtPass.Text from Trim, is
-                // shown to the user as its raw message.
+                // Any exception is shown to the user as its raw message.
                 overlayMessage.ShowMessage(ex.Message,false);
             }
         }

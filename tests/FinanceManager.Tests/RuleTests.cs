@@ -42,14 +42,20 @@ namespace FinanceManager.Tests
         public void Login_ChecksTheFormInOrder_ThenShowsTheServicesAnswer()
         {
             var user = User.OnNewPhone();
+            user.Click("btnLogin");
+            Assert.Equal("Message: Enter Email ID.", user.Message);
+            user.Acknowledge();
+            user.Type("txtEmail", "ann@mail.example");
+            user.Click("btnLogin");
+            Assert.Equal("Message: Enter Password.", user.Message);
+            user.Acknowledge();
+
             string password = user.Register();
             user.ClickText("Ok");
 
             foreach (var (email, pass, message) in new[]
             {
-                ("", "", "Enter Email ID."),
                 ("ann@mail", "", "Enter Valid Email ID."),
-                (user.Email, "", "Enter Password."),
                 (user.Email, "abc", "Password length should be greater than 4 character."),
                 ("nobody@mail.example", "abcd", "Email ID not found. Pelase register"),
                 (user.Email, password + "x", "Invalid Password"),
