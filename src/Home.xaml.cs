@@ -16,6 +16,7 @@ namespace FinanceManager
         List<ProjectEntity> lst = new List<ProjectEntity>();
         List<GetUserProjectMonthlyData_Result> lstExpense = new List<GetUserProjectMonthlyData_Result>();
         List<GetUserProjectMonthlyData_Result> lstIncome = new List<GetUserProjectMonthlyData_Result>();
+        int monthlyLoads = 0;
         public Home()
         {
             InitializeComponent();
@@ -106,8 +107,12 @@ namespace FinanceManager
             lblTotalExpense.Text = "0.00";
             lblTotalIncome.Text = "0.00";
             overlay.IsVisible = true;
+            int load = ++monthlyLoads;
             ServiceHelper service = new ServiceHelper();
             ServiceResponse obj = await service.GetProjectMonthlyData(Helper.getInstance.GetUserDBID(), picker.Month, picker.Year, projectID);
+            // A load started after this one shows its own month or project, so this answer is dropped.
+            if (load != monthlyLoads)
+                return;
             overlay.IsVisible = false;
             if (obj.Status.Equals("100"))
             {

@@ -107,20 +107,22 @@ namespace FinanceManager.Tests
             Click(Descendants(Page).OfType<Button>().Single(b => b.Text == text && IsShown(b)));
         }
 
-        public void Tap(View view)
+        public void Tap(View view, bool settle = true)
         {
             foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
                 tap.SendTapped(view);
-            Settle();
+            if (settle)
+                Settle();
         }
 
         /// <summary>
-        /// Taps the label or the image (by its source file) that the page shows.
+        /// Taps the label or the image (by its source file) that the page shows; without settling,
+        /// the next tap comes before the service answers this one.
         /// </summary>
-        public void Tap(string textOrImage)
+        public void Tap(string textOrImage, bool settle = true)
         {
             Tap(Descendants(Page).OfType<View>().First(v => IsShown(v)
-                && (v is Label label && label.Text?.Trim() == textOrImage || v is Image image && image.Source?.ToString() == "File: " + textOrImage)));
+                && (v is Label label && label.Text?.Trim() == textOrImage || v is Image image && image.Source?.ToString() == "File: " + textOrImage)), settle);
         }
 
         public void Pick(string picker, int index)
