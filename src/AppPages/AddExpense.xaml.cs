@@ -63,7 +63,7 @@ namespace FinanceManager.AppPages
                     foreach (var item in lstCategories)
                     {
                         // Categories are matched by display name, not by ID. When no name matches,
-                        // index ends equal to the list count, which is outside the picker's items.
+                        // index ends equal to the list count, and no category is selected.
                         if (item.Name==ExpenseObjEdit.CategoryName)
                         {
                             break;
@@ -72,7 +72,7 @@ namespace FinanceManager.AppPages
                     }
                     // In edit mode the selection is set only after the asynchronous category load,
                     // so it can land after OnAppearing has already returned.
-                    pickCategory.SelectedIndex = index;
+                    pickCategory.SelectedIndex = index < lstCategories.Count ? index : -1;
                 }
             }
             else if (objServiceRes.Status.Equals("106") || objServiceRes.Status.Equals("109"))

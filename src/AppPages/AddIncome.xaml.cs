@@ -64,8 +64,7 @@ namespace FinanceManager.AppPages {
                 if(IncomeObjEdit != null) {
 
                     // When no category name matches the edited entry, the loop runs off the end
-                    // and i equals categories.Count, one past the last item, rather than a
-                    // no-selection value.
+                    // and i equals categories.Count, so no category is selected.
                     int i = 0;
                     foreach(AddCategory item in categories) {
 
@@ -76,7 +75,7 @@ namespace FinanceManager.AppPages {
                         i++;
                     }
 
-                    pickCategory.SelectedIndex = i;
+                    pickCategory.SelectedIndex = i < categories.Count ? i : -1;
                 }
             }
             else if (s.Status.Equals("106") ||

@@ -347,6 +347,10 @@ namespace FinanceManager.Tests
             user.ClickText("Expense");
             Assert.Equal(new[] { "Bills", "31.00" }, User.Texts(user.Rows("listviewExpenes").Single()));
             Assert.Equal(5, ((ExpList)user.Find<ListView>("listviewExpenes").ItemsSource.Cast<object>().Single()).PaymentTypeID);
+
+            User.RenameCategoryElsewhere(true, "Bills", "Utilities");
+            user.TapIn(user.Rows("listviewExpenes")[0], "edit.png");
+            Assert.Equal(-1, user.Find<Picker>("pickCategory").SelectedIndex);
         }
 
         [Fact]
@@ -374,6 +378,10 @@ namespace FinanceManager.Tests
             user.Acknowledge();
             user.ClickText("Income");
             Assert.Equal(new[] { "Business", "260.50" }, User.Texts(user.Rows("listviewIncome").Single()));
+
+            User.RenameCategoryElsewhere(false, "Business", "Trade");
+            user.TapIn(user.Rows("listviewIncome")[0], "edit.png");
+            Assert.Equal(-1, user.Find<Picker>("pickCategory").SelectedIndex);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using FinanceManager.Controls;
 using FinanceManager.Host;
 using FinanceManager.WebService;
+using Newtonsoft.Json;
 using System.Net;
 using System.Net.Sockets;
 using Xamarin.Forms;
@@ -215,6 +216,25 @@ namespace FinanceManager.Tests
             Type("txtConfirmEmail", Email);
             Click("btnRegister");
             return MailedPassword(Email);
+        }
+
+        /// <summary>
+        /// The signed-in user, on another phone, renames a category of the only project.
+        /// </summary>
+        public static void RenameCategoryElsewhere(bool expense, string name, string newName)
+        {
+            Task.Run(async () =>
+            {
+                var service = new ServiceHelper();
+                int userID = Helper.getInstance.GetUserDBID();
+                int projectID = JsonConvert.DeserializeObject<List<ProjectEntity>>((await service.GetMyProjects(userID)).Data).Single().ProjectID;
+                var categories = expense ? await service.GetExpenseCategory(userID, projectID) : await service.GetIncomeCategory(userID, projectID);
+                var category = JsonConvert.DeserializeObject<List<AddCategory>>(categories.Data).Single(c => c.Name == name);
+                var renamed = expense
+                    ? await service.UpdateExpenseCategory(userID, projectID, newName, category.Description, category.IconID, category.ID)
+                    : await service.UpdateIncomeCategory(userID, projectID, newName, category.Description, category.IconID, category.ID);
+                Assert.Equal("100", renamed.Status);
+            }).Wait();
         }
 
         public static string MailedPassword(string email)
