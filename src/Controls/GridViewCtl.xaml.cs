@@ -74,7 +74,7 @@ namespace FinanceManager.Controls
         {
             Image img = (Image)sender;
             string fileName = img.Source.ToString();
-            if (selectedImage > 0)
+            if (selectedImage >= 0)
             {
                 Image imgg = dic[selectedImage];
                 imgg.BackgroundColor = Color.Transparent;

@@ -281,7 +281,9 @@ namespace FinanceManager.Tests
             user.Click("btnIncomeCat");
             user.Type("txtCatName", "Refund");
             user.Type("txtDesc", "money back");
+            user.Tap("c0.png");
             user.Tap("c7.png");
+            Assert.NotEqual(Color.Red, user.Find<FinanceManager.Controls.GridViewCtl>("grdImages").FindByName<Grid>("grdView").Children[0].BackgroundColor);
             user.Click("btnSave");
             Assert.Equal("Message: Category Saved.", user.Message);
             user.Acknowledge();
