@@ -72,6 +72,7 @@ namespace FinanceManager
             }
             catch (Exception)
             {
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage("Error! Unable to change password.", false, true);
             }
         }

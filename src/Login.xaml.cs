@@ -162,8 +162,6 @@ namespace FinanceManager
                 overlay.IsVisible = true;
                 ServiceHelper serviceHelper = new ServiceHelper();
                 var res = await serviceHelper.Login(email, password);
-                // Only reached when Login returns; if it throws, the catch below runs and the
-                // progress overlay stays visible.
                 overlay.IsVisible = false;
                 // Status codes are compared as strings: "100" is success; "101", "115" and "111"
                 // map to specific messages and anything else to the generic service error.
@@ -199,6 +197,7 @@ namespace FinanceManager
             catch(Exception ex)
             {
                 // Any exception is shown to the user as its raw message.
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage(ex.Message,false);
             }
         }

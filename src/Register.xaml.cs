@@ -83,8 +83,6 @@ namespace FinanceManager
                 ServiceHelper helper = new ServiceHelper();
 
                 var response = await helper.Register(emailID,Name,ContactNo);
-                // If Register throws, this line is skipped and the progress overlay stays visible
-                // behind the error message.
                 overlay.IsVisible = false;
 
                 // Status "100" is success and "110" an existing user; anything else, including a
@@ -118,6 +116,7 @@ namespace FinanceManager
             }
             catch (Exception ex)
             {
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage(ex.Message, false, true);
             }
 

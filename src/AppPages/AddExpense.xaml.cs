@@ -158,8 +158,7 @@ namespace FinanceManager.AppPages
             }
             catch (Exception)
             {
-                // The progress overlay is not hidden on this path, so an exception thrown during a
-                // service call leaves it visible.
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true);
             }
         }

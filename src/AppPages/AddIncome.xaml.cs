@@ -166,6 +166,7 @@ namespace FinanceManager.AppPages {
             }
             catch (Exception) {
 
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage (MessageHelper.ServiceError, false, true);
             }
            

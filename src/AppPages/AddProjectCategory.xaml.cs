@@ -46,8 +46,7 @@ namespace FinanceManager.AppPages
 					overlayMessage.ShowMessage("Enter category description", false, true);
 					return;
 				}
-				// The progress overlay stays up across the service call; if the call throws, the
-				// catch shows the error without hiding it.
+				// The progress overlay stays up across the service call.
 				overlay.IsVisible = true;
 				var serviceHelper = new ServiceHelper();
 				ServiceResponse res;
@@ -85,6 +84,7 @@ namespace FinanceManager.AppPages
 			}
 			catch (Exception)
 			{
+				overlay.IsVisible = false;
 				overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true);
 			}
 		}

@@ -79,8 +79,6 @@ namespace FinanceManager.AppPages
 
                 ServiceHelper helper = new ServiceHelper();
                 var result = await helper.GetExcelData(Helper.getInstance.GetUserDBID(), ProjectID, month, year);
-                // The overlay is hidden only when the call returns; if it throws, the catch shows
-                // the message but the progress overlay stays visible.
                 overlay.IsVisible = false;
 
                 // Only status "100" is treated as success; any other status shows the generic
@@ -119,6 +117,7 @@ namespace FinanceManager.AppPages
             }
             catch (Exception ex)
             {
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage(ex.Message, false, true);
             }
 

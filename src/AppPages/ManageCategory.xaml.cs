@@ -198,8 +198,6 @@ namespace FinanceManager.AppPages
                 ServiceHelper serviceHelper = new ServiceHelper();
                 var objResponse = await serviceHelper.DeleteExpenseCategory(Helper.getInstance.GetUserDBID(), ProjectID, DeletedExpenseObj.ID);
 
-                // Not reached if the service call throws, so the catch only shows the error
-                // message.
                 overlay.IsVisible = false;
                 if (objResponse.Status.Equals("100"))
                     loadExpenseCategory();
@@ -208,6 +206,7 @@ namespace FinanceManager.AppPages
             }
             catch (Exception ex)
             {
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true);
             }
         }
@@ -229,6 +228,7 @@ namespace FinanceManager.AppPages
             }
             catch (Exception ex)
             {
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true);
             }
         }

@@ -160,6 +160,7 @@ namespace FinanceManager.AppPages
             }
             catch (Exception ex)
             {
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true);
                 return;
             }

@@ -69,8 +69,7 @@ namespace FinanceManager.AppPages
                         btnDefaultCategory.IsToggled);
                     }
 
-                    // The progress overlay is hidden before the status is checked, but an
-                    // exception from the service call skips this line.
+                    // The progress overlay is hidden before the status is checked.
                     overlay.IsVisible = false;
 
                     if (serviceResponse.Status.Equals("100"))
@@ -90,6 +89,7 @@ namespace FinanceManager.AppPages
             }
             catch (Exception)
             {
+                overlay.IsVisible = false;
                 overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true);
             }
         }

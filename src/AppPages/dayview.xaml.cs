@@ -112,7 +112,7 @@ namespace FinanceManager.AppPages {
 					// list and total come from server data.
 					loadExpenseListData();
 				} else { overlayMessage.ShowMessage("Unable to delete.", false, true); }
-			} catch (Exception) { overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true); }
+			} catch (Exception) { overlay.IsVisible = false; overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true); }
 		}
 		private void TapGestureIncomeDelete_Tapped(object sender, EventArgs e) {
 			Image bt = (Image)sender;
@@ -127,7 +127,7 @@ namespace FinanceManager.AppPages {
 				if (s.Status.Equals("100")) { //Service call success
 					loadIncomeListData();
 				} else { overlayMessage.ShowMessage("Unable to delete.",false,true); }
-			} catch (Exception) { overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true); }
+			} catch (Exception) { overlay.IsVisible = false; overlayMessage.ShowMessage(MessageHelper.ServiceError, false, true); }
 		}
 	}
 }
