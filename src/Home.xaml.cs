@@ -347,7 +347,6 @@ namespace FinanceManager
 
         private async void TapGestureAddprojectExpense_Tapped(object sender, EventArgs e)
         {
-            Helpers.GetDeviceInfo.ShowInterstitialAds();
             // Every Add and Day View action needs a selected project, because it passes that
             // project's ProjectID to the next page.
             int selectedindex = pickerProjects.SelectedIndex;
@@ -366,7 +365,6 @@ namespace FinanceManager
 
         private async void TapGestureAddprojectIncome_Tapped(object sender, EventArgs e)
         {
-            Helpers.GetDeviceInfo.ShowInterstitialAds();
             int selectedindex = pickerProjects.SelectedIndex;
             if (selectedindex != -1)
             {

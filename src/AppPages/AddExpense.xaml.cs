@@ -27,9 +27,9 @@ namespace FinanceManager.AppPages
         protected override void OnAppearing()
         {
             this.Title = "Add Expense";
-            // OnAppearing runs each time the page is shown again, and these items are added on
-            // every run, so returning to the page leaves the picker listing each mode more than
-            // once.
+            // OnAppearing runs each time the page is shown again, so the list is emptied before
+            // the modes are added, and each is listed once.
+            lstPaymentMod.Clear();
             lstPaymentMod.Add("Cash");
             lstPaymentMod.Add("Credit Card");
             lstPaymentMod.Add("Debit Card");

@@ -23,7 +23,7 @@ namespace FinanceManager.Controls
 
         public event EventHandler RefreshData;
 
-        public DateTime SelDate { get { return dt; } set { dt = value;  } }
+        public DateTime SelDate { get { return dt; } set { dt = value; lblDate.Text = string.Format("{0} {1} {2}", dt.Day, CommonFun.GetMonthName(dt.Month), dt.Year); } }
 
         public string SelectedDate
         {
