@@ -48,7 +48,7 @@ public class AdMobRenderer : ViewRenderer
                 {
                     var AdMob = new AdView(this.Context)
                     {
-                        AdSize = AdSize.Banner,
+                        AdSize = AdSize.SmartBanner,
                         AdUnitId = adMobBannerId,
                     };
 
@@ -57,8 +57,8 @@ public class AdMobRenderer : ViewRenderer
                     var adRequest = requestbuilder.Build();
 
                     AdMob.LoadAd(adRequest);
-                    // Only the element's requested height follows the screen; the native ad size
-                    // stays at the fixed banner size.
+                    // The smart banner's height follows the screen, and the element requests the
+                    // same height.
                     var h = (int)GetSmartBannerDpHeight();
                     e.NewElement.HeightRequest = h;
 

@@ -16,6 +16,8 @@ namespace FinanceManager.Droid
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Button> e)
         {
             base.OnElementChanged(e);
+            if (e.NewElement == null)
+                return;
 
             // Elevation and the state list animator both draw button shadows, so both are cleared.
             Control.Elevation = 0f;
