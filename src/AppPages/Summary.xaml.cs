@@ -13,6 +13,7 @@ namespace FinanceManager.AppPages
     public partial class Summary : ContentPage
     {
         private List<GetUserProjectExpenseIncome_Result> lst = new List<GetUserProjectExpenseIncome_Result>();
+        int loads = 0;
         public Summary()
         {
             InitializeComponent();
@@ -35,8 +36,12 @@ namespace FinanceManager.AppPages
             lblTotalExpense.Text = "0.00";
             lblTotalIncome.Text = "0.00";
             overlay.IsVisible = true;
+            int load = ++loads;
             ServiceHelper webService = new ServiceHelper();
             ServiceResponse objResponse = await webService.GetProjectMonthlyIncomeExpense(Helper.getInstance.GetUserDBID(), picker.Month, picker.Year);
+            // A load started after this one shows its own month, so this answer is dropped.
+            if (load != loads)
+                return;
             overlay.IsVisible = false;
             // Only status "100" counts as success; any other status shows the service error and
             // leaves the totals at 0.00 and the list as it was.

@@ -14,6 +14,7 @@ namespace FinanceManager.AppPages
     {
         int ProjectID;
         List<GetUserProjectYearlyData_Result> lstExpense = new List<GetUserProjectYearlyData_Result>();
+        int loads = 0;
         public YearlyView(int projectID)
         {
             InitializeComponent();
@@ -41,8 +42,12 @@ namespace FinanceManager.AppPages
             // screen while the new year loads or if the call fails.
             lblTotalExpense.Text = string.Format("{0:0.00}", expense);
             lblTotalIncome.Text = string.Format("{0:0.00}", income);
+            int load = ++loads;
             ServiceHelper serviceHelper = new ServiceHelper();
             var result = await serviceHelper.GetProjectYearlyExpenseIncome(Helper.getInstance.GetUserDBID(),ProjectID,picker.Year,0);
+            // A load started after this one shows its own year, so this answer is dropped.
+            if (load != loads)
+                return;
             // The overlay is hidden before the status check so it clears on both the success and
             // the failure path.
             overlay.IsVisible = false;

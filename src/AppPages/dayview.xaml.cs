@@ -13,6 +13,7 @@ namespace FinanceManager.AppPages {
 		private IncomeList DeletedIncomeObj;
 		private List<ExpList> lstExpense = new List<ExpList>(); private List<IncomeList> lstIncome = new List<IncomeList>();
 		private bool isExpenseTabSelected = true;
+		private int loads = 0;
 		/// <summary>
 		/// Loading the expense tab here makes it the default view and starts its first fetch, so
 		/// the page opens showing the selected day's expenses.
@@ -39,7 +40,10 @@ namespace FinanceManager.AppPages {
 			decimal expense = 0;
 			lblTotalExpense.Text = string.Format("{0:0.00}", expense);
 
+			int load = ++loads;
 			var obj = new ServiceHelper(); ServiceResponse s = await obj.GetProjectDaillyExpense(Helper.getInstance.GetUserDBID(), ProjectID, picker.SelectedDate);
+			// A load started after this one shows its own day or tab, so this answer is dropped.
+			if (load != loads) { return; }
 			overlay.IsVisible = false;
 			// Only status "100" counts as success; any other status leaves the list as it was and
 			// shows the service error.
@@ -59,7 +63,9 @@ namespace FinanceManager.AppPages {
 			decimal income = 0; lblTotalIncome.Text = string.Format("{0:0.00}", income);
 			overlay.IsVisible = true;
 
+			int load = ++loads;
 			var obj = new ServiceHelper(); ServiceResponse s = await obj.GetProjectDaillyIncome(Helper.getInstance.GetUserDBID(), ProjectID, picker.SelectedDate);
+			if (load != loads) { return; }
 			overlay.IsVisible = false;
 			if (s.Status.Equals("100")) {
 				List<IncomeList> lst = JsonConvert.DeserializeObject<List<IncomeList>>(s.Data);

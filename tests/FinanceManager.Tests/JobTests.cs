@@ -260,6 +260,7 @@ namespace FinanceManager.Tests
             Assert.Equal(new[] { "Car", "Total Expense", "Total Income", "2.25", "7.00" }, User.Texts(user.Rows("ItemsListView")[1]));
             Assert.Equal("42.25", user.Text("lblTotalExpense"));
             Assert.Equal("7.00", user.Text("lblTotalIncome"));
+            Assert.All(Enumerable.Range(0, 3), _ => Assert.Equal("42.25", user.TapArrowsQuickly("lblTotalExpense")));
 
             user.Tap("leftarrow.png");
             Assert.Equal("0.00", user.Text("lblTotalExpense"));
@@ -403,6 +404,7 @@ namespace FinanceManager.Tests
             Assert.Equal("7.50", user.Text("lblTotalExpense"));
             user.ClickText("Income");
             Assert.Equal("9.00", user.Text("lblTotalIncome"));
+            Assert.All(Enumerable.Range(0, 3), _ => Assert.Equal("9.00", user.TapArrowsQuickly("lblTotalIncome")));
 
             user.Tap("leftarrow.png");
             Assert.Equal("Info: No income found.", user.Message);
@@ -437,6 +439,7 @@ namespace FinanceManager.Tests
             Assert.Equal(new[] { DateTime.Now.ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture), "20.00", "50.00" }, User.Texts(user.Rows("listviewExpenes").Single()));
             Assert.Equal("20.00", user.Text("lblTotalExpense"));
             Assert.Equal("50.00", user.Text("lblTotalIncome"));
+            Assert.All(Enumerable.Range(0, 3), _ => Assert.Equal("20.00", user.TapArrowsQuickly("lblTotalExpense")));
 
             user.Tap("leftarrow.png");
             Assert.Equal("Info: No data found.", user.Message);

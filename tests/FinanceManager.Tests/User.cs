@@ -126,6 +126,18 @@ namespace FinanceManager.Tests
                 && (v is Label label && label.Text?.Trim() == textOrImage || v is Image image && image.Source?.ToString() == "File: " + textOrImage)), settle);
         }
 
+        /// <summary>
+        /// Taps the right arrow, then the left arrow, five times each and faster than the service
+        /// answers, so the page comes back to where it was; gives the label's text then.
+        /// </summary>
+        public string TapArrowsQuickly(string label)
+        {
+            for (int i = 0; i < 10; i++)
+                Tap(i < 5 ? "rightarrow.png" : "leftarrow.png", settle: false);
+            Settle();
+            return Text(label);
+        }
+
         public void Pick(string picker, int index)
         {
             Find<Picker>(picker).SelectedIndex = index;
