@@ -110,7 +110,8 @@ namespace FinanceManager
             int load = ++monthlyLoads;
             ServiceHelper service = new ServiceHelper();
             ServiceResponse obj = await service.GetProjectMonthlyData(Helper.getInstance.GetUserDBID(), picker.Month, picker.Year, projectID);
-            // A load started after this one shows its own month or project, so this answer is dropped.
+            // A load started after this one shows its own month or project, so this answer is
+            // dropped.
             if (load != monthlyLoads)
                 return;
             overlay.IsVisible = false;
