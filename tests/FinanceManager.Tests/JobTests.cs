@@ -172,10 +172,7 @@ namespace FinanceManager.Tests
             Assert.Equal("0.00", user.Text("lblTotalExpense"));
             user.Tap("rightarrow.png");
             Assert.Equal("12.50", user.Text("lblTotalExpense"));
-            foreach (var arrow in new[] { "rightarrow.png", "leftarrow.png", "rightarrow.png", "leftarrow.png" })
-                user.Tap(arrow, settle: false);
-            user.Settle();
-            Assert.Equal("12.50", user.Text("lblTotalExpense"));
+            Assert.Equal("12.50", user.TapArrowsQuickly("lblTotalExpense"));
             Assert.Single(user.Rows("listviewExpenes"));
 
             user.Restart();

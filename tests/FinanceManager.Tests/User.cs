@@ -127,13 +127,13 @@ namespace FinanceManager.Tests
         }
 
         /// <summary>
-        /// Taps the right arrow, then the left arrow, five times each and faster than the service
-        /// answers, so the page comes back to where it was; gives the label's text then.
+        /// Taps the right arrow and then the left arrow, five times over and faster than the
+        /// service answers, so the page comes back to where it was; gives the label's text then.
         /// </summary>
         public string TapArrowsQuickly(string label)
         {
             for (int i = 0; i < 10; i++)
-                Tap(i < 5 ? "rightarrow.png" : "leftarrow.png", settle: false);
+                Tap(i % 2 == 0 ? "rightarrow.png" : "leftarrow.png", settle: false);
             Settle();
             return Text(label);
         }
