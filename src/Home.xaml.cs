@@ -12,7 +12,7 @@ namespace FinanceManager
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Home : ContentPage
     {
-        string MyFaviouretProject = "PROJECT";
+        string MyFavouriteProject = "PROJECT";
         List<ProjectEntity> lst = new List<ProjectEntity>();
         List<GetUserProjectMonthlyData_Result> lstExpense = new List<GetUserProjectMonthlyData_Result>();
         List<GetUserProjectMonthlyData_Result> lstIncome = new List<GetUserProjectMonthlyData_Result>();
@@ -59,9 +59,9 @@ namespace FinanceManager
                 // The last chosen project is kept by name in Application.Current.Properties under
                 // this key. If no project in the list has that name, the index stays -1 and the
                 // first project is picked below.
-                if (Application.Current.Properties.ContainsKey(MyFaviouretProject))
+                if (Application.Current.Properties.ContainsKey(MyFavouriteProject))
                 {
-                    string projeName = Application.Current.Properties[MyFaviouretProject].ToString();
+                    string projeName = Application.Current.Properties[MyFavouriteProject].ToString();
                     int index = 0;
                     foreach (var item in list)
                     {
@@ -253,7 +253,7 @@ namespace FinanceManager
         /// Also runs when code sets SelectedIndex in loadListData. Saves the chosen name as the
         /// remembered project.
         /// </summary>
-        private void pickerVechileType_SelectedIndexChanged(object sender, EventArgs e)
+        private void pickerProjects_SelectedIndexChanged(object sender, EventArgs e)
         {
             var picker = (Picker)sender;
             int selectedindex = picker.SelectedIndex;
@@ -261,7 +261,7 @@ namespace FinanceManager
             {
                 ProjectEntity item = (ProjectEntity)picker.ItemsSource[selectedindex];
                 loadProjectIncomeExpenseData(item.ProjectID);
-                Application.Current.Properties[MyFaviouretProject] = item.Name;
+                Application.Current.Properties[MyFavouriteProject] = item.Name;
             }
         }
 
