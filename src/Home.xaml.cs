@@ -178,25 +178,23 @@ namespace FinanceManager
 
         public PlotModel BarChart(List<GetUserProjectMonthlyData_Result> lst)
         {
-            //step 1
-            var yaxise = new OxyPlot.Axes.CategoryAxis ()
+            var xaxis = new OxyPlot.Axes.CategoryAxis ()
             {
                 Position = OxyPlot.Axes.AxisPosition.Bottom,
                 MajorGridlineStyle = LineStyle.Solid,
                 MinorGridlineStyle = LineStyle.Dot,
                 Angle = 45
             };
-            var xaxise = new OxyPlot.Axes.LinearAxis()
+            var yaxis = new OxyPlot.Axes.LinearAxis()
             {
                 Position = OxyPlot.Axes.AxisPosition.Left,
                 MajorGridlineStyle = LineStyle.Dot,
             };
-            yaxise.MinorGridlineStyle = LineStyle.Dot;
-            yaxise.IsZoomEnabled = false;
-            yaxise.IsPanEnabled = false;
-            xaxise.IsZoomEnabled = false;
-            xaxise.IsPanEnabled = false;
-            //Step 2
+            xaxis.MinorGridlineStyle = LineStyle.Dot;
+            xaxis.IsZoomEnabled = false;
+            xaxis.IsPanEnabled = false;
+            yaxis.IsZoomEnabled = false;
+            yaxis.IsPanEnabled = false;
             var columnseries = new OxyPlot.Series.ColumnSeries();
             columnseries.LabelPlacement = LabelPlacement.Inside;
             // This format has no leading digit placeholder, so a label for an amount under 1 shows
@@ -206,7 +204,7 @@ namespace FinanceManager
             decimal max = 0;
             foreach (var item in lst)
             {
-                yaxise.Labels.Add(item.CategoryName);
+                xaxis.Labels.Add(item.CategoryName);
                 // The category index -1 makes the column take its position from its order in
                 // Items, so it lines up with the label added just above.
                 columnseries.Items.Add(new OxyPlot.Series.ColumnItem((double)item.Amount, -1));
@@ -238,12 +236,11 @@ namespace FinanceManager
             }
             // The value axis tops out at the largest amount in the list. With no items, or only
             // amounts of zero or less, max stays 0 and the axis maximum is 0.
-            xaxise.Maximum = (double)max;
+            yaxis.Maximum = (double)max;
             // Create plot Model
-            //Step 3
             var plotModel = new OxyPlot.PlotModel();
-            plotModel.Axes.Add(yaxise);
-            plotModel.Axes.Add(xaxise);
+            plotModel.Axes.Add(xaxis);
+            plotModel.Axes.Add(yaxis);
             plotModel.Series.Add(columnseries);
 
             return plotModel;
