@@ -5,7 +5,7 @@ using System;
 using FinanceManager.Helpers;
 namespace FinanceManager.AppPages
 {
-	[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class AddProjectCategory : ContentPage
 	{
 		bool isExpenseCategory;

@@ -3,8 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace FinanceManager.Controls
 {
-    [XamlCompilationAttribute(XamlCompilationOptions.Compile)]
-    public partial class PopupProgressBarCtl : global::Xamarin.Forms.ContentView
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PopupProgressBarCtl : ContentView
     {
         /// <summary>
         /// Starts hidden from XAML; callers set IsVisible to show the overlay.

@@ -20,7 +20,7 @@ namespace FinanceManager.Droid
               Icon = "@drawable/icon", 
               Theme = "@style/MyTheme",
               MainLauncher = true,
-              ConfigurationChanges = global::Android.Content.PM.ConfigChanges.ScreenSize | global::Android.Content.PM.ConfigChanges.Orientation, ScreenOrientation = ScreenOrientation.Portrait)]
+              ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation, ScreenOrientation = ScreenOrientation.Portrait)]
     public class MainActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
         public static Activity activity;
