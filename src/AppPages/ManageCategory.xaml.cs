@@ -148,8 +148,7 @@ namespace FinanceManager.AppPages
             // The tap comes from the Image in the row template, whose BindingContext is that row's
             // AddCategory.
             var image = (Image)sender;
-            var obj = image.BindingContext as AddCategory;
-            DeletedExpenseObj = obj;
+            DeletedExpenseObj = image.BindingContext as AddCategory;
             DeleteExpenseConfirmCtl.Show();
         }
 
@@ -176,8 +175,7 @@ namespace FinanceManager.AppPages
         private void TapGestureIncomeDelete_Tapped(object sender, EventArgs e)
         {
             var image = (Image)sender;
-            var obj = image.BindingContext as AddCategory;
-            DeletedIncomeObj = obj;
+            DeletedIncomeObj = image.BindingContext as AddCategory;
             DeleteIncomeConfirmCtl.Show();
         }
 

@@ -59,8 +59,7 @@ public class AdMobRenderer : ViewRenderer
                     AdMob.LoadAd(adRequest);
                     // The smart banner's height follows the screen, and the element requests the
                     // same height.
-                    var h = (int)GetSmartBannerDpHeight();
-                    e.NewElement.HeightRequest = h;
+                    e.NewElement.HeightRequest = GetSmartBannerDpHeight();
 
                     SetNativeControl(AdMob);
                 }
