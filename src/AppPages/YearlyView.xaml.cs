@@ -13,7 +13,7 @@ namespace FinanceManager.AppPages
     public partial class YearlyView : ContentPage
     {
         int ProjectID;
-        List<GetUserProjectYearlyData_Result> lstExpense = new List<GetUserProjectYearlyData_Result>();
+        List<GetUserProjectYearlyData_Result> lstMonths = new List<GetUserProjectYearlyData_Result>();
         int loads = 0;
         public YearlyView(int projectID)
         {
@@ -25,16 +25,16 @@ namespace FinanceManager.AppPages
             Title = "Yearly View";
             // This runs on every appearance, so returning to the page fetches the selected year
             // again.
-            loadExpenseListData();
+            loadYearlyData();
         }
         private void picker_RefreshData(object sender, EventArgs e)
         {
             // Fires when the year picker changes and reloads the same project for the new year.
-            loadExpenseListData();
+            loadYearlyData();
         }
-        private async void loadExpenseListData()
+        private async void loadYearlyData()
         {
-            lstExpense.Clear();
+            lstMonths.Clear();
             overlay.IsVisible = true;
             decimal expense = 0;
             decimal income = 0;
@@ -53,9 +53,9 @@ namespace FinanceManager.AppPages
             overlay.IsVisible = false;
             if (result.Status.Equals("100"))
             {
-                var lstExpense = JsonConvert.DeserializeObject<List<GetUserProjectYearlyData_Result>>(result.Data);
-                listviewExpenes.ItemsSource = lstExpense;
-                foreach (var item in lstExpense)
+                var lstMonths = JsonConvert.DeserializeObject<List<GetUserProjectYearlyData_Result>>(result.Data);
+                listviewExpenes.ItemsSource = lstMonths;
+                foreach (var item in lstMonths)
                 {
                     expense = expense + item.Expense;
                     income = income + item.Income;
@@ -64,7 +64,7 @@ namespace FinanceManager.AppPages
                 lblTotalIncome.Text = string.Format("{0:0.00}", income);
                 // An empty list still leaves both totals at 0.00; the message only adds the
                 // notice.
-                if (lstExpense.Count <= 0)
+                if (lstMonths.Count <= 0)
                 {
                     overlayMessage.ShowMessage("No data found.", false, "Info");
                 }
